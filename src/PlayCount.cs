@@ -1,0 +1,18 @@
+using UnityEngine; 
+
+public class PlayCount : MonoBehaviour 
+{ 
+	public UILabelNUI label;
+	
+	void Start()
+	{
+	}
+	
+	/// <summary>
+	/// Rewrites the label every frame so it follows AddPlayCnt.
+	/// </summary>
+	void Update()
+	{
+		label.text = PlayerInfo.GetPlayCnt ().ToString();
+	}
+} 

@@ -1,0 +1,33 @@
+using UnityEngine;
+
+/// <summary>
+/// Creates a persistent holder object the first time Instance is read and keeps it across scene
+/// loads.
+/// </summary>
+public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
+{
+    protected static T _instance;
+
+    public static T Instance
+    {
+        get
+		{
+			// Instance requiered for the first time, we look for it
+			if (_instance == null && _instance== null)
+			{
+				GameObject singletonObject = new GameObject();
+				singletonObject.AddComponent<T>();
+				singletonObject.name = "(singleton) " + typeof(T).ToString();
+				
+				DontDestroyOnLoad(singletonObject);
+
+				_instance = FindObjectOfType(typeof(T)) as T;
+				Debug.Log("[Singleton] An instance of " + typeof(T) + 
+				          " is needed in the scene, so '" + singletonObject +
+				          "' was created.");
+			}
+			
+			return _instance;
+		}
+    }
+}
