@@ -1,0 +1,6 @@
+using UnityEngine; 
+
+public class CrackerDialog : MonoBehaviour 
+{ 
+	public static bool isNeedUpdate = false;
+} 
