@@ -45,7 +45,9 @@ public class CrackMovement : MonoBehaviour
 		if(cracked)
 			return -1;
 
-		for(int i=0; depth < InputManager.Splinter_Cnt.Length && i < InputManager.Splinter_Cnt[depth]; i++)
+		// A piece at the last depth splits no further.
+		int count = depth < InputManager.Splinter_Cnt.Length ? InputManager.Splinter_Cnt[depth] : 0;
+		for(int i=0; i<count; i++)
 		{
 			CrackMovement piece = (CrackMovement)Instantiate(this);
 			piece.transform.parent = transform.parent;
