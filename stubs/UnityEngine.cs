@@ -475,10 +475,16 @@ namespace UnityEngine
 	public static class PlayerPrefs
 	{
 		const string file = "PlayerPrefs.txt";
+		static Dictionary<string, string> values;
 
+		/// <summary>
+		/// The file is read once; every change writes it whole.
+		/// </summary>
 		static Dictionary<string, string> Read()
 		{
-			return File.Exists(file) ? File.ReadAllLines(file).Select(l => l.Split('=', 2)).ToDictionary(p => p[0], p => p[1]) : new Dictionary<string, string>();
+			if(values == null)
+				values = File.Exists(file) ? File.ReadAllLines(file).Select(l => l.Split('=', 2)).ToDictionary(p => p[0], p => p[1]) : new Dictionary<string, string>();
+			return values;
 		}
 
 		public static int GetInt(string _key)
@@ -496,6 +502,7 @@ namespace UnityEngine
 
 		public static void DeleteAll()
 		{
+			values = null;
 			File.Delete(file);
 		}
 	}
