@@ -270,13 +270,14 @@ public class InputManager : MonoBehaviour
 		if(GAME_END_STATE)
 			return;
 
-		game_start_stage = true;
 		CrackMovement temp = obj.transform.parent.GetComponent<CrackMovement>();
 
-		// -1 from StartCrack means nothing cracked, so neither score nor combo changes.
+		// -1 from StartCrack means nothing cracked, so neither score, combo nor stage changes.
 		int value = temp.StartCrack();
 		if(value == -1)
 			return;
+
+		game_start_stage = true;
 
 		// Shallow cracks reset the combo and score value+1; deep ones score ComboCnt*(value+1),
 		// e.g. a third combo at value 3 gives 12.

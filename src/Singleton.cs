@@ -12,7 +12,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
 		{
-			// Instance requiered for the first time, we look for it
+			// Instance requiered for the first time, we create it
 			if (_instance == null && _instance== null)
 			{
 				GameObject singletonObject = new GameObject();
@@ -21,7 +21,7 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
 				
 				DontDestroyOnLoad(singletonObject);
 
-				_instance = FindObjectOfType(typeof(T)) as T;
+				_instance = singletonObject.GetComponent<T>();
 				Debug.Log("[Singleton] An instance of " + typeof(T) + 
 				          " is needed in the scene, so '" + singletonObject +
 				          "' was created.");

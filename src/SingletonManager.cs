@@ -12,8 +12,7 @@ public class SingletonManager : MonoBehaviour
 	{
 		if(Game_BGM == null)
 		{
-			GameObject bgmObj = Singleton<MonoBehaviour>.Instance.gameObject;
-			bgmObj.transform.parent = transform;
+			GameObject bgmObj = Singleton<BGMObject>.Instance.gameObject;
 			Game_BGM = bgmObj.gameObject.AddComponent<AudioSource>(); 
 			Game_BGM.clip = audioClip;
 			Game_BGM.Play();

@@ -628,17 +628,22 @@ namespace UnityEngine
 		public AudioClip clip;
 		public bool loop;
 		public float volume = 1f;
-		public bool isPlaying;
+		bool playing;
+
+		/// <summary>
+		/// A source whose object is destroyed plays nothing.
+		/// </summary>
+		public bool isPlaying { get { return playing && !gameObject.destroyed; } }
 
 		public void Play()
 		{
-			isPlaying = true;
+			playing = true;
 			Console.WriteLine("audio: play " + clip.name);
 		}
 
 		public void Stop()
 		{
-			isPlaying = false;
+			playing = false;
 		}
 
 		public void PlayOneShot(AudioClip _clip, float _volume)
