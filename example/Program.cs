@@ -100,7 +100,7 @@ public static class Program
 		input.baseCracker.transform.localScale = new Vector3(600f, 600f, 1f);
 		input.baseCracker.colliderObj = Objects("collider", 2, input.baseCracker.gameObject);
 		input.baseCracker.sprite = Add<UISprite>("sprite", input.baseCracker.gameObject);
-		input.baseCracker.comboLabel = Make("combo", field, false).AddComponent<UILabelNUI>();
+		input.baseCracker.comboLabel = Make("combo", field, false).AddComponent<UILabel>();
 		input.clearTween = Many<TweenScale>("clear", 5);
 		input.clearTweenAlpha = Many<TweenAlpha>("clear alpha", 2);
 		input.CrackAnimation = Add<Animation>("crack animation");
@@ -112,10 +112,10 @@ public static class Program
 		input.clear_animation[2].transform.parent = gameOver.transform;
 		input.teethClearAnimation = Many<TweenPosition>("teeth", 2);
 		input.countObj = Make("countdown", null, false);
-		input.countObj.AddComponent<UILabelNUI>().text = "3";
+		input.countObj.AddComponent<UILabel>().text = "3";
 
 		playCount = Add<PlayCount>("play count");
-		playCount.label = Add<UILabelNUI>("play count label", playCount.gameObject);
+		playCount.label = Add<UILabel>("play count label", playCount.gameObject);
 		scrollBar = Add<ScrollBar>("scroll");
 		scrollBar.bar = Add<UIScrollBar>("bar", scrollBar.gameObject);
 		scrollBar.sprite = Add<UISprite>("scroll mark", scrollBar.gameObject);
@@ -187,7 +187,7 @@ public static class Program
 			case "pause": Host.SendPause(true); break;
 			case "resume": Host.SendPause(false); break;
 			case "countend":
-				UILabelNUI countdown = Countdowns().FirstOrDefault();
+				UILabel countdown = Countdowns().FirstOrDefault();
 				if(countdown == null)
 				{
 					Console.WriteLine("no countdown");
@@ -266,9 +266,9 @@ public static class Program
 		Print("os", string.Join(", ", osObjects.Select(o => o.os + (o.gameObject.activeSelf ? " shown" : " hidden"))));
 	}
 
-	static UILabelNUI[] Countdowns()
+	static UILabel[] Countdowns()
 	{
-		return Object.FindObjectsOfType(typeof(UILabelNUI)).Cast<UILabelNUI>().Where(l => l.name == "countdown").ToArray();
+		return Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Where(l => l.name == "countdown").ToArray();
 	}
 
 	static void Print(string _label, string _value)

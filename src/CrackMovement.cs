@@ -10,7 +10,7 @@ public class CrackMovement : MonoBehaviour
 
 	public GameObject[] colliderObj;
 	public UISprite sprite;
-	public UILabelNUI comboLabel;
+	public UILabel comboLabel;
 
 	public int depth = 0;
 	public float speed = 200f;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class PlayCount : MonoBehaviour 
 { 
-	public UILabelNUI label;
+	public UILabel label;
 	
 	void Start()
 	{

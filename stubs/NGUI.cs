@@ -67,7 +67,7 @@ public class TweenPosition : UITweener
 {
 }
 
-public class UILabelNUI : MonoBehaviour
+public class UILabel : MonoBehaviour
 {
 	public string text;
 }

@@ -67,7 +67,7 @@ public class JobTests
 	public void TapsCrackScoreAndCombo()
 	{
 		Assert.Contains("score: 21", InMain("tap 5", "state"));
-		Assert.Equal("4", Object.FindObjectsOfType(typeof(UILabelNUI)).Cast<UILabelNUI>().Single(l => l.name == "combo").text);
+		Assert.Equal("4", Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Single(l => l.name == "combo").text);
 		Assert.Contains("score: 21", Run("pause", "tap", "state"));
 		Assert.Contains("score: 32333", Run("resume", "countend", "tap 112", "state"));
 	}
