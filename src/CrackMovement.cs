@@ -25,7 +25,7 @@ public class CrackMovement : MonoBehaviour
 	{
 		TotalCrackCnt++;
 
-		float step = speed * InputManager.Stage_Cracler_Velopcity[InputManager.GAME_STAGE] * Time.deltaTime;
+		float step = speed * InputManager.Stage_Cracker_Velocity[InputManager.GAME_STAGE] * Time.deltaTime;
 		Vector3 pos = transform.localPosition;
 
 		if(Mathf.Abs(pos.x + direction.x * step) > Screen.width * 0.5f)

@@ -16,7 +16,7 @@ public class InputManager : MonoBehaviour
 	public static float[] Cracker_Size;
 	public static float[] Cracker_Collider_Size;
 	public static float[] Score_Label_Size;
-	public static float[] Stage_Cracler_Velopcity;
+	public static float[] Stage_Cracker_Velocity;
 	
 	public static int GAME_SCORE;
 	public CrackMovement baseCracker;
@@ -71,7 +71,7 @@ public class InputManager : MonoBehaviour
 
 		Stage_Cracker_Type = new int[]{0, 1, 0, 1, 1};
 
-		Stage_Cracler_Velopcity = new float[]{1f, 1f, 1f, 0.8f, 1.2f};
+		Stage_Cracker_Velocity = new float[]{1f, 1f, 1f, 0.8f, 1.2f};
 
 		GAME_START_STATE = true;
 
