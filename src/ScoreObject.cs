@@ -60,8 +60,8 @@ public class ScoreObject : MonoBehaviour
 			temp_2.transform.parent = effect[1].transform.parent;
 			temp_2.transform.localScale = effect[1].transform.localScale;
 			
-			temp_1.transform.localPosition = new Vector3(sprite[_length-1].transform.localPosition.x - 235f, this.effect[0].gameObject.transform.localPosition.y, effect[0].gameObject.transform.localPosition.z);
-			temp_2.transform.localPosition = this.effect[1].gameObject.transform.localPosition;
+			temp_1.transform.localPosition = new Vector3(sprite[_length-1].transform.localPosition.x - 235f, effect[0].gameObject.transform.localPosition.y, effect[0].gameObject.transform.localPosition.z);
+			temp_2.transform.localPosition = effect[1].gameObject.transform.localPosition;
 			
 			temp_1.gameObject.SetActive(true);
 			temp_2.gameObject.SetActive(true);

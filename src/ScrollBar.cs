@@ -13,7 +13,7 @@ public class ScrollBar : MonoBehaviour
 	
 	void Update() {
 		// The sprite is only hidden here, never re-enabled.
-		if((int)PlayerInfo.GetLastStage () < 3)
+		if(PlayerInfo.GetLastStage () < 3)
 		{
 			sprite.enabled = false;
 		}

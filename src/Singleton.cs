@@ -12,8 +12,8 @@ public class Singleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
 		{
-			// Instance requiered for the first time, we create it
-			if (_instance == null && _instance== null)
+			// Instance required for the first time, we create it
+			if (_instance == null)
 			{
 				GameObject singletonObject = new GameObject();
 				singletonObject.AddComponent<T>();

@@ -13,7 +13,7 @@ public class SingletonManager : MonoBehaviour
 		if(Game_BGM == null)
 		{
 			GameObject bgmObj = Singleton<BGMObject>.Instance.gameObject;
-			Game_BGM = bgmObj.gameObject.AddComponent<AudioSource>(); 
+			Game_BGM = bgmObj.AddComponent<AudioSource>(); 
 			Game_BGM.clip = audioClip;
 			Game_BGM.Play();
 			Game_BGM.loop = true;
