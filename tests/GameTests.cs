@@ -9,14 +9,14 @@ using Object = UnityEngine.Object;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Each job driven as the start drives it: the example's scenes and commands on the stand-in
-/// engine's frames, from a fresh start with no saved progress.
+/// Each part of the game driven as the start drives it: the example's scenes and commands on the
+/// stand-in engine's frames, from a fresh start with no saved progress.
 /// </summary>
-public class JobTests
+public class GameTests
 {
 	static readonly string[] Round = Enumerable.Repeat(new[]{"tap 117", "wait 2"}, 5).SelectMany(c => c).ToArray();
 
-	public JobTests()
+	public GameTests()
 	{
 		PlayerPrefs.DeleteAll();
 		Console.SetIn(new StringReader(""));
