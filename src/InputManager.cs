@@ -188,7 +188,7 @@ public class InputManager : MonoBehaviour
 			clearTweenAlpha[1].Reset();
 			clearTweenAlpha[1].Play(true);
 
-			// Triple speed plays the clear tweens fast until DelayNextStage2 sets time back to 1.
+			// Triple speed plays the clear tweens fast until DelayNormalSpeed sets time back to 1.
 			Time.timeScale = 3f;
 			game_start_stage = false;
 			clearTween[0].enabled = true;
@@ -236,7 +236,7 @@ public class InputManager : MonoBehaviour
 			AddBaseCracker();
 			CrackAnimation.Play("StageNext");
 
-			StartCoroutine(DelayNextStage2(1f));
+			StartCoroutine(DelayNormalSpeed(1f));
 		}
 		else
 		{
@@ -252,7 +252,7 @@ public class InputManager : MonoBehaviour
 		}
 	}
 	
-	IEnumerator DelayNextStage2(float t)
+	IEnumerator DelayNormalSpeed(float t)
 	{
 		yield return new WaitForSeconds(t);
 
